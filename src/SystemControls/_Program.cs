@@ -6,7 +6,6 @@ using CommonLib.IManager;
 using CommonLib.Result;
 using DllLicenseMan.ExportHardLock;
 using DllLicenseMan.Utility;
-using hasp_net_windows;
 using DllLicenseMan.LicenseInfo;
 using CommonLib.Inter.MsgQueue;
 
