@@ -77,6 +77,7 @@ namespace DllLicenseMan.SystemControls
 
         public override int StartService()
         {
+            USBLicense.initFilepathWithoutLogin();
             USBLicense.NET_iwareStart();
             return 0;
         }
