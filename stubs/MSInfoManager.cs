@@ -26,54 +26,52 @@ namespace MSLib.MSInfo
 
         public static string IniReadValue(string section, string key)
         {
-            if (!File.Exists(IniFile)) return "";
-
-            string current = null;
-            foreach (string raw in File.ReadAllLines(IniFile))
-            {
-                string line = raw.Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                    current = line.Substring(1, line.Length - 2).Trim();
-                else if (IsKeyLine(line, current, section, key))
-                    return line.Substring(line.IndexOf('=') + 1).Trim();
-            }
-            return "";
+            List<string> lines = ReadLines();
+            int sectionEnd;
+            int index = FindKey(lines, section, key, out sectionEnd);
+            return index < 0 ? "" : lines[index].Substring(lines[index].IndexOf('=') + 1).Trim();
         }
 
         public static void IniWriteValue(string section, string key, string value)
         {
-            List<string> lines = File.Exists(IniFile) ? new List<string>(File.ReadAllLines(IniFile)) : new List<string>();
-            string current = null;
-            int sectionEnd = -1;
-            for (int i = 0; i < lines.Count; i++)
-            {
-                string line = lines[i].Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                    current = line.Substring(1, line.Length - 2).Trim();
-                else if (IsKeyLine(line, current, section, key))
-                {
-                    lines[i] = key + "=" + value;
-                    File.WriteAllLines(IniFile, lines);
-                    return;
-                }
-                if (string.Equals(current, section, StringComparison.OrdinalIgnoreCase)) sectionEnd = i + 1;
-            }
+            List<string> lines = ReadLines();
+            int sectionEnd;
+            int index = FindKey(lines, section, key, out sectionEnd);
+            if (index >= 0)
+                lines[index] = key + "=" + value;
+            else if (sectionEnd >= 0)
+                lines.Insert(sectionEnd, key + "=" + value);
+            else
+                lines.AddRange(new[] { "[" + section + "]", key + "=" + value });
 
-            if (sectionEnd < 0)
-            {
-                lines.Add("[" + section + "]");
-                sectionEnd = lines.Count;
-            }
-            lines.Insert(sectionEnd, key + "=" + value);
             Directory.CreateDirectory(Path);
             File.WriteAllLines(IniFile, lines);
         }
 
-        private static bool IsKeyLine(string line, string current, string section, string key)
+        private static List<string> ReadLines()
         {
-            int eq = line.IndexOf('=');
-            return eq > 0 && string.Equals(current, section, StringComparison.OrdinalIgnoreCase)
-                && string.Equals(line.Substring(0, eq).Trim(), key, StringComparison.OrdinalIgnoreCase);
+            return File.Exists(IniFile) ? new List<string>(File.ReadAllLines(IniFile)) : new List<string>();
+        }
+
+        /// <summary>
+        /// The index of the key's line in the section, or -1; sectionEnd is the index after the
+        /// section's last line, or -1 when there is no such section.
+        /// </summary>
+        private static int FindKey(List<string> lines, string section, string key, out int sectionEnd)
+        {
+            bool inSection = false;
+            sectionEnd = -1;
+            for (int i = 0; i < lines.Count; i++)
+            {
+                string line = lines[i].Trim();
+                int eq = line.IndexOf('=');
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                    inSection = string.Equals(line.Substring(1, line.Length - 2).Trim(), section, StringComparison.OrdinalIgnoreCase);
+                else if (inSection && eq > 0 && string.Equals(line.Substring(0, eq).Trim(), key, StringComparison.OrdinalIgnoreCase))
+                    return i;
+                if (inSection) sectionEnd = i + 1;
+            }
+            return -1;
         }
     }
 }
