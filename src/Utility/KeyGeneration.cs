@@ -39,15 +39,15 @@ namespace DllLicenseMan.Utility
             string type = info.Substring(0, 1);
             if (type != Infotype.Full && type != Infotype.Additional && type != Infotype.FullnAdd) return false;
 
+            if (USBLicense.IsSpecial(cdkey))
+            {
+                // S01 to S07 each allow only their own channel; any other special code gives -1.
+                int specialChannel = USBLicense.GetSpecialChannel(cdkey);
+                return specialChannel > 0 && channel == specialChannel;
+            }
+
             switch (info.Substring(1))
             {
-                case InfoList.Special01: return channel == SpecialChannel.Special01;
-                case InfoList.Special02: return channel == SpecialChannel.Special02;
-                case InfoList.Special03: return channel == SpecialChannel.Special03;
-                case InfoList.Special04: return channel == SpecialChannel.Special04;
-                case InfoList.Special05: return channel == SpecialChannel.Special05;
-                case InfoList.Special06: return channel == SpecialChannel.Special06;
-                case InfoList.Special07: return channel == SpecialChannel.Special07;
                 case InfoList.none:
                 case InfoList.FullnAdd:
                 case InfoList.SNR:
