@@ -17,7 +17,7 @@ namespace DllLicenseMan.SystemControls
     {
         private static readonly LicenseMan _LicenseManager;
         private static SystemControl _sysCtrl;
-        private LicenseManInputSink _ISysManSink;
+        private LicenseManInputSink _inputSink;
 
         #region Constructors
         static LicenseMan()
@@ -37,7 +37,7 @@ namespace DllLicenseMan.SystemControls
         private LicenseMan()
         {
             m_nManType = MAN_TYPE.LICENSE;
-            _ISysManSink = new LicenseManInputSink(new DeleRequest(this.Request));
+            _inputSink = new LicenseManInputSink(new DeleRequest(this.Request));
             _sysCtrl = new SystemControl();
         }
         #endregion
@@ -50,12 +50,11 @@ namespace DllLicenseMan.SystemControls
 
         public override int AcceptInput(IManInput Input)
         {
-            MAN_TYPE nManType = Input.ManType;
-            switch (nManType)
+            switch (Input.ManType)
             {
                 case MAN_TYPE.CLIENT:
-                    m_lstInputSink.Add(_ISysManSink);
-                    _ISysManSink.AcceptInput(Input);
+                    m_lstInputSink.Add(_inputSink);
+                    _inputSink.AcceptInput(Input);
                     break;
 
                 default:
@@ -84,15 +83,11 @@ namespace DllLicenseMan.SystemControls
 
         public override int StopService()
         {
-            NVRUtil.OutputDebugString(1, this,
-                    String.Format("[Stop Service (LicenseManager) - Start]")
-                    );
+            NVRUtil.OutputDebugString(1, this, "[Stop Service (LicenseManager) - Start]");
 
             USBLicense.NET_iwareEnd();
 
-            NVRUtil.OutputDebugString(1, this,
-                    String.Format("[Stop Service (LicenseManager) - End]")
-                    );
+            NVRUtil.OutputDebugString(1, this, "[Stop Service (LicenseManager) - End]");
 
             return 0;
         }
